@@ -354,11 +354,10 @@ public class Core : MonoBehaviour {
        
         GUIManager.GetInstance().UpdateScoresGUI();
 
-        // Each milestone only unlocks if the checked skin is still closed; the checked index
-        // differs from the index opened.
+        // Each milestone only unlocks if the skin it opens is still closed.
         if (StaticUserData.score == 250)
         {
-            if (!GUIManager.GetInstance().gui_store.listSkins[1].isOpen)
+            if (!GUIManager.GetInstance().gui_store.listSkins[16].isOpen)
             {
                 GUIManager.GetInstance().Pop_1_up.gameObject.SetActive(false);
                 GUIManager.GetInstance().Pop_1_revard.gameObject.SetActive(false);
@@ -373,7 +372,7 @@ public class Core : MonoBehaviour {
         }
         else if (StaticUserData.score == 450)
         {
-            if (!GUIManager.GetInstance().gui_store.listSkins[5].isOpen)
+            if (!GUIManager.GetInstance().gui_store.listSkins[12].isOpen)
             {
                 GUIManager.GetInstance().Pop_1_up.gameObject.SetActive(false);
                 GUIManager.GetInstance().Pop_1_revard.gameObject.SetActive(false);
@@ -388,7 +387,7 @@ public class Core : MonoBehaviour {
         }
         else if (StaticUserData.score == 650)
         {
-            if (!GUIManager.GetInstance().gui_store.listSkins[9].isOpen)
+            if (!GUIManager.GetInstance().gui_store.listSkins[7].isOpen)
             {
                 GUIManager.GetInstance().Pop_1_up.gameObject.SetActive(false);
                 GUIManager.GetInstance().Pop_1_revard.gameObject.SetActive(false);

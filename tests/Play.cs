@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -45,6 +46,28 @@ public static class Play
         Out.GetStringBuilder().Clear();
         return text;
     }
+
+    /// <summary>Presses the piece where the start puts it, at (0,-1).</summary>
+    public static void Press() => Run("down 0 -1");
+
+    /// <summary>
+    /// Drags the pressed piece to a world point in steps of half a unit, first up or down in the
+    /// middle of the track, then sideways, one frame a step.
+    /// </summary>
+    public static void DragTo(float x, float y)
+    {
+        Vector3 p = Generator.GetInstance().GetUser().GetPosUser();
+        int n = (int)Math.Ceiling(Math.Abs(y - p.y) / 0.5f);
+        for (int i = 1; i <= n; i++) Finger(p.x, p.y + (y - p.y) * i / n);
+        n = (int)Math.Ceiling(Math.Abs(x - p.x) / 0.5f);
+        for (int i = 1; i <= n; i++) Finger(p.x + (x - p.x) * i / n, y);
+    }
+
+    static void Finger(float x, float y) =>
+        Run(FormattableString.Invariant($"move {x} {y - Camera.main.transform.position.y}"));
+
+    public static T Find<T>(string name) where T : class =>
+        Engine.Objects.First(g => g.name == name && g.activeInHierarchy).GetComponent<T>();
 
     public static GUIManager Gui => GUIManager.GetInstance();
 }
