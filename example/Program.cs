@@ -36,6 +36,8 @@ public static class Program
                 break;
             case "down":
             case "move":
+                // A finger that comes down again lifts first.
+                if (w[0] == "down") Engine.Pointer(pointer, false);
                 float unit = Screen.height / 2f / Camera.main.orthographicSize;
                 pointer = new Vector3(Screen.width / 2f + float.Parse(w[1], Invariant) * unit, Screen.height / 2f + float.Parse(w[2], Invariant) * unit, 0);
                 Engine.Pointer(pointer, true);
