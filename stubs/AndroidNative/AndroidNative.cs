@@ -145,9 +145,12 @@ public class AndroidInAppPurchaseManager : Singleton<AndroidInAppPurchaseManager
 
     public void Consume(string sku)
     {
-        GooglePurchaseTemplate owned = Inventory.Purchases.Find(p => p.SKU == sku);
-        Inventory.Purchases.Remove(owned);
-        Later(() => ActionProductConsumed?.Invoke(new BillingResult { isSuccess = owned != null, purchase = owned }));
+        Later(() =>
+        {
+            GooglePurchaseTemplate owned = Inventory.Purchases.Find(p => p.SKU == sku);
+            Inventory.Purchases.Remove(owned);
+            ActionProductConsumed?.Invoke(new BillingResult { isSuccess = owned != null, purchase = owned });
+        });
     }
 }
 

@@ -63,7 +63,7 @@ namespace UnityEngine
             frameCount++;
             Time.time += deltaTime;
             Input.Apply();
-            List<Behaviour> live = objects.Where(g => g.activeInHierarchy).SelectMany(Behaviours).ToList();
+            List<Behaviour> live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
             foreach (Behaviour b in live)
                 if (b && b.enabled && !b.started && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
             foreach (Behaviour b in live)
