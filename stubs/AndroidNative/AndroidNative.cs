@@ -182,7 +182,6 @@ public class GPScore
 
 public class GPLeaderBoard
 {
-    public string id;
     internal GPScore score;
     public GPScore GetCurrentPlayerScore(GPBoardTimeSpan span, GPCollectionType collection) => score;
 }
@@ -204,7 +203,7 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
     });
 }
 
-/// <summary>Play Games on a local board: scores kept by board name or id.</summary>
+/// <summary>Play Games on one local board, whatever name or id it is asked by.</summary>
 public class GooglePlayManager : Singleton<GooglePlayManager>
 {
     public static event Action<GP_LeaderboardResult> ActionScoreSubmited;
@@ -212,23 +211,20 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
     public List<string> deviceGoogleAccountList = new List<string>();
     public string loadedAuthToken = string.Empty;
-    readonly Dictionary<string, GPLeaderBoard> boards = new Dictionary<string, GPLeaderBoard>();
+    readonly GPLeaderBoard board = new GPLeaderBoard();
 
     public void RetrieveDeviceGoogleAccounts() => deviceGoogleAccountList = new List<string> { Environment.UserName };
     public void LoadToken() => loadedAuthToken = Guid.NewGuid().ToString("N");
     public void LoadLeaderBoards() => Later(() => ActionLeaderboardsLoaded?.Invoke(new GooglePlayResult { IsSucceeded = true }));
-    public GPLeaderBoard GetLeaderBoard(string id) => boards.TryGetValue(id, out GPLeaderBoard b) ? b : null;
-    public void ResetLeaderBoard(string id) => boards.Remove(id);
-    public void ShowLeaderBoardsUI() => Console.WriteLine("board shown: all " + boards.Count);
-    public void ShowRequestsAccepDialog() => Console.WriteLine("popup: requests");
-
-    public void ShowLeaderBoardById(string id) =>
-        Console.WriteLine("board shown: " + id + " " + (GetLeaderBoard(id)?.score?.LongScore ?? 0));
+    public GPLeaderBoard GetLeaderBoard(string id) => board;
+    public void ResetLeaderBoard(string id) => board.score = null;
+    public void ShowLeaderBoardsUI() => ShowLeaderBoardById("all");
+    public void ShowRequestsAccepDialog() => AN_PoupsProxy.showMessage("Requests", "none");
+    public void ShowLeaderBoardById(string id) => Console.WriteLine("board shown: " + id + " " + (board.score?.LongScore ?? 0));
 
     /// <summary>Keeps the best score on the board.</summary>
     public void SubmitScore(string name, long score)
     {
-        if (!boards.TryGetValue(name, out GPLeaderBoard board)) boards[name] = board = new GPLeaderBoard { id = name };
         if (board.score == null || board.score.LongScore < score) board.score = new GPScore { LongScore = score };
         Console.WriteLine("score submitted: " + name + " " + score);
         Later(() => ActionScoreSubmited?.Invoke(new GP_LeaderboardResult { IsSucceeded = true }));

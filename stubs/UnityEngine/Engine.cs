@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static int frameCount;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public const float deltaTime = 0.02f;
+        public const float deltaTime = 1 / 50f;
         public static bool quit;
         public static IReadOnlyList<GameObject> Objects => objects;
 
@@ -35,7 +35,6 @@ namespace UnityEngine
             coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); Resources.assets.Clear();
             started = quit = false;
             frameCount = 0;
-            Time.time = 0;
             Input.Reset();
             AudioListener.volume = 1f;
             PlayerPrefs.path = null;
@@ -61,14 +60,13 @@ namespace UnityEngine
         public static void Frame()
         {
             frameCount++;
-            Time.time += deltaTime;
             Input.Apply();
             List<Behaviour> live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
             foreach (Behaviour b in live)
                 if (b && b.enabled && !b.started && b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
             foreach (Behaviour b in live)
                 if (b && b.enabled && b.started && b.gameObject.activeInHierarchy) Call(b, "Update");
-            foreach (Pending p in invokes.Where(p => p.at <= Time.time).ToList())
+            foreach (Pending p in invokes.Where(p => Reached(p.at)).ToList())
             {
                 invokes.Remove(p);
                 if (p.owner) Call(p.owner, p.method);
@@ -79,6 +77,9 @@ namespace UnityEngine
             foreach (Object o in toDestroy.ToList()) Kill(o);
             toDestroy.Clear();
         }
+
+        /// <summary>Whether the frames' time has come to a moment, within float rounding.</summary>
+        internal static bool Reached(float at) => Time.time >= at - 1e-5f;
 
         internal static MethodInfo Method(Type type, string name)
         {
@@ -196,7 +197,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; internal set; }
+        public static float time => Engine.frameCount / 50f;
         public static float deltaTime => Engine.deltaTime;
         public static float realtimeSinceStartup => time;
     }

@@ -151,7 +151,7 @@ namespace UnityEngine
         internal bool Ready()
         {
             if (Engine.frameCount <= frame) return false;
-            if (waitFor is WaitForSeconds) return Time.time >= until;
+            if (waitFor is WaitForSeconds) return Engine.Reached(until);
             if (waitFor is WWW www) www.Finish();
             return true;
         }
