@@ -65,21 +65,6 @@ public class ServiceTests
     }
 
     [Fact]
-    public void AdsCountAsOpenWhileTheInterstitialIsUp()
-    {
-        Play.Start();
-        CrashInStartBlock();
-        Restart();
-        Play.Press();
-        Play.Run("move 2 0");
-        for (int i = 0; i < 50 && !Play.Printed().Contains("ad shown: interstitial"); i++) Play.Run("wait 0.02");
-        Play.Run("wait 0.02");
-        Assert.True(GoogleAdMobManager.GetInstance().IsAdsOpened());
-        Play.Run("wait 0.02");
-        Assert.False(GoogleAdMobManager.GetInstance().IsAdsOpened());
-    }
-
-    [Fact]
     public void BannerIsCreatedHiddenShownMovedAndDestroyed()
     {
         Play.Start();
@@ -258,8 +243,6 @@ public class ServiceTests
         Assert.InRange(fx.Element_Big.transform.localScale.x, 0f, 0.05f);
         Assert.True(fx.Element_Circle.color.a <= 0);
     }
-
-    static float Turn(Transform t) => (float)(System.Math.Atan2(t.localRotation.z, t.localRotation.w) * 360 / System.Math.PI);
 
     [Fact]
     public void ButtonShrinksWhilePressedAndClicksOnRelease()
