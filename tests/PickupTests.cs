@@ -97,7 +97,7 @@ public class PickupTests
     {
         int[] statuses = new int[24];
         foreach (var (index, status) in set) statuses[index] = status;
-        return "LevelsComplete\t" + string.Join("", statuses.Select(s => s + ",")) + "\n";
+        return "LevelsComplete\t" + string.Join("", statuses.Select(s => s + ","));
     }
 
     static void ClimbTo(int metres)
@@ -111,9 +111,7 @@ public class PickupTests
     [InlineData(true)]
     public void Record250OpensSkin16OnceWhetherOrNotSkin1IsOwned(bool ownsSkin1)
     {
-        string prefs = Path.GetTempFileName();
-        File.WriteAllText(prefs, ownsSkin1 ? Skins((0, 2), (1, 1)) : Skins((0, 2)));
-        Play.Start(prefs);
+        Play.Start(Play.PrefsWith(ownsSkin1 ? Skins((0, 2), (1, 1)) : Skins((0, 2))));
         Play.Press();
         ClimbTo(250);
         Assert.True(Play.Gui.gui_store.listSkins[16].isOpen);
@@ -139,8 +137,7 @@ public class PickupTests
     [Fact]
     public void SelectedSkinSurvivesARestartAndThe250Record()
     {
-        string prefs = Path.GetTempFileName();
-        File.WriteAllText(prefs, Skins((0, 1), (16, 2)));
+        string prefs = Play.PrefsWith(Skins((0, 1), (16, 2)));
         Play.Start(prefs);
         Play.Press();
         ClimbTo(250);

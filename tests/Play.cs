@@ -47,8 +47,23 @@ public static class Play
         return text;
     }
 
+    /// <summary>A save file that holds the given `key<TAB>value` lines.</summary>
+    public static string PrefsWith(params string[] lines)
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllLines(path, lines);
+        return path;
+    }
+
     /// <summary>Presses the piece where the start puts it, at (0,-1).</summary>
     public static void Press() => Run("down 0 -1");
+
+    /// <summary>Presses the piece and jerks it up into the start block's wall: game over, no continue.</summary>
+    public static void CrashInStartBlock()
+    {
+        Press();
+        Run("move 2 0", "wait 1", "up");
+    }
 
     /// <summary>
     /// Drags the pressed piece to a world point in steps of half a unit, first up or down in the

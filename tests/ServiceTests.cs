@@ -11,20 +11,7 @@ using Xunit;
 /// </summary>
 public class ServiceTests
 {
-    static void CrashInStartBlock()
-    {
-        Play.Press();
-        Play.Run("move 2 0", "wait 1", "up");
-    }
-
     static void Restart() => Play.Run("click RestartGame", "wait 1");
-
-    static string PrefsWith(string lines)
-    {
-        string prefs = Path.GetTempFileName();
-        File.WriteAllText(prefs, lines);
-        return prefs;
-    }
 
     static Transform Tile(string name) => Play.Find<Transform>(name);
 
@@ -36,7 +23,7 @@ public class ServiceTests
         for (int i = 0; i < 4; i++, Restart())
         {
             Play.Printed();
-            CrashInStartBlock();
+            Play.CrashInStartBlock();
             shown[i] = Play.Printed().Contains("ad shown: interstitial");
         }
         Assert.Equal(new[] { false, true, false, true }, shown);
@@ -45,10 +32,10 @@ public class ServiceTests
     [Fact]
     public void NoInterstitialWhenAdsAreRemovedBeforeStart()
     {
-        Play.Start(PrefsWith("Ads\t1\n"));
-        CrashInStartBlock();
+        Play.Start(Play.PrefsWith("Ads\t1"));
+        Play.CrashInStartBlock();
         Restart();
-        CrashInStartBlock();
+        Play.CrashInStartBlock();
         Assert.DoesNotContain("ad shown", Play.Printed());
     }
 
@@ -56,11 +43,11 @@ public class ServiceTests
     public void BuyingRemoveAdsStopsTheNextInterstitial()
     {
         Play.Start();
-        CrashInStartBlock();
+        Play.CrashInStartBlock();
         AndroidInAppPurchaseManager.Instance.pays = true;
         Play.Run("click AdsClick", "wait 0.1");
         Restart();
-        CrashInStartBlock();
+        Play.CrashInStartBlock();
         Assert.DoesNotContain("ad shown", Play.Printed());
     }
 
@@ -188,7 +175,7 @@ public class ServiceTests
     public void BackgroundStopsAtACrashAndResetsOnRestart()
     {
         Play.Start();
-        CrashInStartBlock();
+        Play.CrashInStartBlock();
         float y = Tile("Bg_1").localPosition.y;
         Assert.True(y < 0);
         Play.Run("wait 0.5");

@@ -6,33 +6,19 @@ using Xunit;
 /// <summary>Jobs 9, 10, 11, 12 and 15: the level map, the skin shop, billing and the saved progress.</summary>
 public class ShopTests
 {
-    static string PrefsWith(params string[] lines)
-    {
-        string path = Path.GetTempFileName();
-        File.WriteAllLines(path, lines);
-        return path;
-    }
-
     static string Saved(string key) =>
         File.ReadAllLines(Play.Prefs).Select(l => l.Split('\t')).FirstOrDefault(p => p[0] == key)?[1];
 
     static GameOverGUI Over => Play.Gui.gui_gameover;
     static StoreGUI Store => Play.Gui.gui_store;
 
-    static void CrashInStartBlock()
-    {
-        Play.Press();
-        Play.Run("move 2 0", "wait 0.1");
-        Assert.True(Over.gameObject.activeSelf);
-    }
-
     static int Loaded(int block) => Engine.Objects.Count(g => g.name == "level_block_" + block + "(Clone)");
 
     [Fact]
     public void CristalsUncoverTheMapAndTooFewOpenTheCristalShop()
     {
-        Play.Start(PrefsWith("gold\t15"));
-        CrashInStartBlock();
+        Play.Start(Play.PrefsWith("gold\t15"));
+        Play.CrashInStartBlock();
         Assert.Equal("10", Over.cristal_price_txt.text);
         Assert.Equal(1f, Over.maska_tr.fillAmount);
         Play.Run("click MapOpenCristal", "wait 2");
@@ -92,7 +78,7 @@ public class ShopTests
     [Fact]
     public void ProgressSurvivesASecondStart()
     {
-        string prefs = PrefsWith("gold\t80", "level_opened_progress\t68");
+        string prefs = Play.PrefsWith("gold\t80", "level_opened_progress\t68");
         Play.Start(prefs);
         Play.Press();
         Play.Run("wait 2", "move 2 -1", "wait 0.1");
@@ -115,9 +101,9 @@ public class ShopTests
     [Fact]
     public void At85TheNextLevelBlockJoinsTheTrackAndIsSaved()
     {
-        Play.Start(PrefsWith("gold\t10", "level_opened_progress\t68"));
+        Play.Start(Play.PrefsWith("gold\t10", "level_opened_progress\t68"));
         Assert.Equal(0, Loaded(9));
-        CrashInStartBlock();
+        Play.CrashInStartBlock();
         Play.Run("click MapOpenCristal", "wait 2");
         Assert.Equal(1, Loaded(9));
         Assert.Equal(0, Loaded(10));
@@ -143,8 +129,8 @@ public class ShopTests
     [Fact]
     public void PriceFallsNearTheEndAndTheLastStepStopsAt85()
     {
-        Play.Start(PrefsWith("gold\t4", "level_opened_progress\t75"));
-        CrashInStartBlock();
+        Play.Start(Play.PrefsWith("gold\t4", "level_opened_progress\t75"));
+        Play.CrashInStartBlock();
         Assert.Equal("4", Over.cristal_price_txt.text);
         Play.Run("click MapOpenCristal");
         Assert.Equal(0, StaticUserData.cristals);
@@ -155,8 +141,8 @@ public class ShopTests
     [Fact]
     public void ClicksWithinHalfASecondOfTheLastAreIgnored()
     {
-        Play.Start(PrefsWith("gold\t30"));
-        CrashInStartBlock();
+        Play.Start(Play.PrefsWith("gold\t30"));
+        Play.CrashInStartBlock();
         Play.Run("click MapOpenCristal", "wait 0.4", "click MapOpenCristal");
         Assert.Equal(20, StaticUserData.cristals);
         Play.Run("wait 0.2", "click MapOpenCristal");
@@ -167,10 +153,10 @@ public class ShopTests
     [Fact]
     public void SavedMapProgressIsClampedTo0To85AtStart()
     {
-        Play.Start(PrefsWith("level_opened_progress\t90"));
+        Play.Start(Play.PrefsWith("level_opened_progress\t90"));
         Assert.Equal(85, StaticUserData.progress_open_block);
         Assert.Equal("85", Saved("level_opened_progress"));
-        Play.Start(PrefsWith("level_opened_progress\t-3"));
+        Play.Start(Play.PrefsWith("level_opened_progress\t-3"));
         Assert.Equal(0, StaticUserData.progress_open_block);
         Assert.Equal("0", Saved("level_opened_progress"));
     }
@@ -178,9 +164,9 @@ public class ShopTests
     [Fact]
     public void WhenAllMapsAreOpenThePriceIsZeroAndClicksDoNothing()
     {
-        Play.Start(PrefsWith("gold\t50", "level_opened\t3"));
+        Play.Start(Play.PrefsWith("gold\t50", "level_opened\t3"));
         Assert.Equal(12, Engine.Objects.Count(g => g.GetComponent<LevelBlock>()));
-        CrashInStartBlock();
+        Play.CrashInStartBlock();
         Assert.Equal("0", Over.cristal_price_txt.text);
         Assert.True(Over.finish_levels_txt.activeSelf);
         Play.Run("click MapOpenCristal", "wait 2");
