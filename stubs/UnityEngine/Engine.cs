@@ -91,7 +91,7 @@ namespace UnityEngine
         /// <summary>Calls a lifecycle or message method by name, as Unity finds them.</summary>
         internal static void Call(Component c, string name) => Method(c.GetType(), name)?.Invoke(c, null);
 
-        public static void SendMessage(GameObject go, string name)
+        internal static void SendMessage(GameObject go, string name)
         {
             foreach (Component c in go.components.ToArray()) Call(c, name);
         }

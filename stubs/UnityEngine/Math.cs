@@ -98,8 +98,6 @@ namespace UnityEngine
         public static void InitState(int seed) => rng = new System.Random(seed);
         /// <summary>Upper bound excluded.</summary>
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        /// <summary>Upper bound included.</summary>
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 
     public struct Keyframe
