@@ -18,11 +18,17 @@ public static class Program
         // The scene runs for a moment before the first command, as it would while the player looks at it.
         Exec("wait 0.5");
         string line;
-        while (!Engine.quit && (line = Console.ReadLine()) != null) Exec(line);
+        while (!Engine.quit && (line = Console.ReadLine()) != null)
+        {
+            // As Unity's console logs a script's exception and the game runs on, a command that
+            // fails prints one line and the next is read.
+            try { Exec(line); }
+            catch (Exception e) { Console.WriteLine("error: " + e.GetBaseException().Message); }
+        }
     }
 
     /// <summary>
-    /// wait S | down X Y | move X Y | up | key Escape | click NAME [ARG] | call OBJECT METHOD [ARG] |
+    /// wait S | down X Y | move X Y | up | key Escape | click NAME [ARG] | call OBJECT METHOD [ARG...] |
     /// set OBJECT FIELD VALUE | screen. X and Y are world units from the centre of the view.
     /// </summary>
     public static void Exec(string line)
@@ -52,14 +58,13 @@ public static class Program
                 Engine.Frame();
                 break;
             case "click":
-                Click(w[1], w.ElementAtOrDefault(2));
+                Click(w[1], w.Skip(2).ToArray());
                 break;
             case "call":
-                GameObject target = Find(w[1]);
-                Invoke(target?.GetComponents<Component>().FirstOrDefault(c => Method(c, w[2], w.Length > 3) != null), w[2], w.ElementAtOrDefault(3));
+                Invoke(Script(w[1], c => Method(c, w[2], w.Length - 3) != null), w[2], w.Skip(3).ToArray());
                 break;
             case "set":
-                Component owner = Find(w[1])?.GetComponents<Component>().FirstOrDefault(c => c.GetType().GetField(w[2]) != null);
+                Component owner = Script(w[1], c => c.GetType().GetField(w[2]) != null);
                 FieldInfo field = owner?.GetType().GetField(w[2]);
                 if (field == null) Console.WriteLine("no field " + w[2] + " on " + w[1]);
                 else field.SetValue(owner, Convert.ChangeType(w[3], field.FieldType, Invariant));
@@ -76,29 +81,33 @@ public static class Program
     static GameObject Find(string name) =>
         Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy) ?? Engine.Objects.FirstOrDefault(g => g.name == name);
 
-    static MethodInfo Method(object target, string name, bool withArg) =>
-        target.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == (withArg ? 1 : 0));
+    /// <summary>The first of the object's game scripts (classes in src/) that matches.</summary>
+    static Component Script(string name, Func<Component, bool> match) =>
+        Find(name)?.GetComponents<Component>().FirstOrDefault(c => c.GetType().Assembly == typeof(Core).Assembly && match(c));
 
-    static void Invoke(object target, string name, string arg)
+    static MethodInfo Method(object target, string name, int args) =>
+        target.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args);
+
+    static void Invoke(object target, string name, string[] args)
     {
-        MethodInfo m = target == null ? null : Method(target, name, arg != null);
+        MethodInfo m = target == null ? null : Method(target, name, args.Length);
         if (m == null) { Console.WriteLine("no method " + name); return; }
-        m.Invoke(target, arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, Invariant) });
+        m.Invoke(target, m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, Invariant)).ToArray());
     }
 
     /// <summary>Pointer down and up on the active button, then the handler that it is named after.</summary>
-    static void Click(string name, string arg)
+    static void Click(string name, string[] args)
     {
         GameObject button = Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         if (button == null || !Scene.handlers.ContainsKey(name)) { Console.WriteLine("no button " + name + " on screen"); return; }
         button.GetComponent<IPointerDownHandler>()?.OnPointerDown(new PointerEventData());
         button.GetComponent<IPointerUpHandler>()?.OnPointerUp(new PointerEventData());
-        Invoke(Scene.handlers[name], name, arg);
+        Invoke(Scene.handlers[name], name, args);
     }
 
     static string Name(Sprite s) => s == null ? "none" : s.name != string.Empty ? s.name : s.texture.width + "x" + s.texture.height;
 
-    /// <summary>Each active object's text, image or sprite, and the camera's height.</summary>
+    /// <summary>Each active object's text, image, sprite or particle system, and the camera's height.</summary>
     static void PrintScreen()
     {
         Console.WriteLine("camera: " + Camera.main.transform.position.y.ToString("0.##", Invariant));
@@ -107,9 +116,11 @@ public static class Program
             Text text = go.GetComponent<Text>();
             Image image = go.GetComponent<Image>();
             SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+            ParticleSystem particles = go.GetComponent<ParticleSystem>();
             if (text) Console.WriteLine(go.name + ": \"" + text.text + "\"");
             if (image && image.enabled) Console.WriteLine(go.name + ": image " + Name(image.sprite) + " fill " + image.fillAmount.ToString("0.##", Invariant));
-            if (sprite) Console.WriteLine(go.name + ": sprite " + Name(sprite.sprite) + " " + sprite.color + " at " + sprite.transform.position);
+            if (sprite) Console.WriteLine(go.name + ": sprite " + Name(sprite.sprite) + " " + sprite.color + " at " + sprite.transform.position + " scale " + go.transform.localScale.x.ToString("0.##", Invariant));
+            if (particles) Console.WriteLine(go.name + ": particles lifetime " + particles.startLifetime.ToString("0.##", Invariant) + " at " + go.transform.position);
         }
     }
 }

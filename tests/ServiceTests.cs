@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -81,7 +82,7 @@ public class ServiceTests
         string printed = Play.Printed();
         Assert.Contains("open url: market://details?id=com.example.banner_" + (icon == "64x64" ? "a" : "b"), printed);
         Assert.Contains("open url: market://search?q=pub:Example Team", printed);
-        Assert.Contains("open url: market://details?id=com.PeldaBex.FolowTheLine2", printed);
+        Assert.Contains("analytics: event Menu/Like_btn/click" + Environment.NewLine + "open url: market://details?id=", printed);
     }
 
     [Fact]
