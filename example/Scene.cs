@@ -165,6 +165,7 @@ public static class Scene
         GameObject trail = TrailPrefab();
 
         Core core = Add<Core>("Core", null);
+        Add<SaveGameManager>("SaveGameManager", null);
         Generator generator = Add<Generator>("Generator", null);
         generator.userInstantiate = UserPrefab();
         generator.cristalInstantiate = CristalPrefab();
@@ -236,8 +237,6 @@ public static class Scene
 
         gui.Pop_1_revard = Popup("PopReward", canvas);
         gui.Pop_1_up = Popup("PopUp", canvas);
-
-        Add<SaveGameManager>("SaveGameManager", null);
 
         SoundController sound = Add<SoundController>("SoundController", null);
         sound.source = sound.gameObject.AddComponent<AudioSource>();

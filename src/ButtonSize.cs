@@ -32,9 +32,9 @@ public class ButtonSize : MonoBehaviour, IPointerUpHandler, IPointerDownHandler
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
-		// Sound plays on every pointer up, including after dragging off the button.
+		// With PlaySound, sound plays on every pointer up, including after dragging off the button.
 		rTransform.localScale = new Vector3 (normSizeX, normSizeY, normSizeY);			
-		SoundController.GetInstance().PlaySingle(SoundController.SingleType.MENU_CLICK);
+		if (PlaySound) SoundController.GetInstance().PlaySingle(SoundController.SingleType.MENU_CLICK);
 	}
 
 	public void OnPointerDown(PointerEventData eventData)

@@ -47,7 +47,8 @@ public class FXEditor : MonoBehaviour {
                 inst.transform.localPosition = listChilds[i].localPosition;
                 inst.transform.localRotation = listChilds[i].localRotation;
                 inst.GetComponent<ParticleSystem>().startLifetime = listChilds[i].GetComponent<ParticleSystem>().startLifetime;
-                Destroy(listChilds[i].gameObject);
+                if (Application.isPlaying) Destroy(listChilds[i].gameObject);
+                else DestroyImmediate(listChilds[i].gameObject);
                 listChilds[i] = inst.transform;
             }
             // Cleared so the rebuild happens once per toggle.

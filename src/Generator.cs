@@ -37,7 +37,7 @@ public class Generator : MonoBehaviour
     }
     IEnumerator WaitLoadProgress()
     {
-        while (current_user_skin == null && SaveGameManager.s_SaveGameManager == null)
+        while (current_user_skin == null || SaveGameManager.s_SaveGameManager == null)
         {
             yield return new WaitForSeconds(0.1f);
         }

@@ -157,6 +157,7 @@ public class GoogleAdMobManager : MonoBehaviour {
 	
 	void OnInterstisialsOpen () {
 		IsInterstisialsAdOpen = true;
+		IsInterstisialsAdReady = false;
 	}
 	
 	void OnInterstisialsClosed () {

@@ -86,7 +86,7 @@ public class GoogleLiderboardManager : MonoBehaviour {
 		
 	public void showLeaderBoard() {
 		
-		GooglePlayManager.Instance.ShowLeaderBoardById(LEADERBOARD_ID);
+		GooglePlayManager.Instance.ShowLeaderBoard(LEADERBOARD_NAME);
 	}
 		
 		

@@ -141,11 +141,11 @@ public class StoreGUI : MonoBehaviour
                     return _item;
                 else
                 {
-                    if (StaticUserData.score < 300 && StaticUserData.score > 100 && _item.id_skin == "circle_15_x")
+                    if (StaticUserData.score < 300 && StaticUserData.score >= 100 && _item.id_skin == "circle_15_x")
                         return _item;
                     else
                     {
-                        if (StaticUserData.score > 300 && _item.id_skin == "circle_20_x")
+                        if (StaticUserData.score >= 300 && _item.id_skin == "circle_20_x")
                             return _item;
                     }
                 }

@@ -93,11 +93,12 @@ public class URLController : MonoBehaviour
 
         if (string.IsNullOrEmpty(www.error))
         {
+            Texture2D _texture = www.texture;
             foreach (BunnerData _bd in listBunnerDatas)
             {
                 if (_bd.icon_url == _url)
                 {
-                    _bd.icon_sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                    _bd.icon_sprite = Sprite.Create(_texture, new Rect(0, 0, _texture.width, _texture.height), new Vector2(0, 0));
                 }
             }
         }

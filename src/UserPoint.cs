@@ -33,7 +33,7 @@ public class UserPoint : MonoBehaviour
 
     void Update()
     {
-        if (isShleif_alphasmooth)
+        if (isShleif_alphasmooth && effect_shleif != null)
         {
             effect_shleif.startColor = new Color(effect_shleif.startColor.r,
                                effect_shleif.startColor.g,
@@ -111,7 +111,8 @@ public class UserPoint : MonoBehaviour
         user_anim_idle.DisableSinchron();
         user_anim_finish.DisableSinchron();
 
-        effect_shleif.startColor = new Color(effect_shleif.startColor.r, effect_shleif.startColor.g, effect_shleif.startColor.b, 1.0f);
+        if (effect_shleif != null)
+            effect_shleif.startColor = new Color(effect_shleif.startColor.r, effect_shleif.startColor.g, effect_shleif.startColor.b, 1.0f);
 
         if (effect_subshleif != null)
             effect_subshleif.startColor = new Color(effect_subshleif.startColor.r, effect_subshleif.startColor.g, effect_subshleif.startColor.b, 1.0f);

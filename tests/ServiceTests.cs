@@ -92,11 +92,11 @@ public class ServiceTests
         Play.Run("click ConncetButtonPress");
         Assert.DoesNotContain("board shown", Play.Printed());
         Play.Run("wait 0.02");
-        Assert.Contains("board shown: YOUR_LEADERBOARD_ID", Play.Printed());
+        Assert.Contains("board shown: leaderboard_best_scores", Play.Printed());
         Play.Run("click ConncetButtonPress");
-        Assert.Contains("board shown: YOUR_LEADERBOARD_ID", Play.Printed());
+        Assert.Contains("board shown: leaderboard_best_scores", Play.Printed());
         Play.Run("call Leaderboard submitScore 120", "click ConncetButtonPress");
-        Assert.Contains("score submitted: leaderboard_best_scores 120\nsound: menu_click\nboard shown: YOUR_LEADERBOARD_ID 120", Play.Printed());
+        Assert.Contains("score submitted: leaderboard_best_scores 120\nsound: menu_click\nboard shown: leaderboard_best_scores 120", Play.Printed());
     }
 
     [Fact]

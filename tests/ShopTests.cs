@@ -49,6 +49,16 @@ public class ShopTests
     }
 
     [Fact]
+    public void ASkinWithoutATrailStillPausesAndClimbs()
+    {
+        Play.Start(before: () => Store.listSkins[0].shleif_effect = null);
+        Play.Press();
+        Play.Run("wait 1");
+        Assert.True(Core.GetInstance().isTake);
+        Assert.True(Camera.main.transform.position.y > 1);
+    }
+
+    [Fact]
     public void CristalPackAddsItsCristalsOnlyWhenPaid()
     {
         Play.Start();

@@ -218,9 +218,9 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
     public void LoadLeaderBoards() => Later(() => ActionLeaderboardsLoaded?.Invoke(new GooglePlayResult { IsSucceeded = true }));
     public GPLeaderBoard GetLeaderBoard(string id) => board;
     public void ResetLeaderBoard(string id) => board.score = null;
-    public void ShowLeaderBoardsUI() => ShowLeaderBoardById("all");
+    public void ShowLeaderBoardsUI() => ShowLeaderBoard("all");
     public void ShowRequestsAccepDialog() => AN_PoupsProxy.showMessage("Requests", "none");
-    public void ShowLeaderBoardById(string id) => Console.WriteLine("board shown: " + id + " " + (board.score?.LongScore ?? 0));
+    public void ShowLeaderBoard(string name) => Console.WriteLine("board shown: " + name + " " + (board.score?.LongScore ?? 0));
 
     /// <summary>Keeps the best score on the board.</summary>
     public void SubmitScore(string name, long score)

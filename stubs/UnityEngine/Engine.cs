@@ -125,7 +125,7 @@ namespace UnityEngine
             coroutines.RemoveAll(co => !co.owner || !co.owner.gameObject.activeInHierarchy);
         }
 
-        static void Kill(Object o)
+        internal static void Kill(Object o)
         {
             if (!o) return;
             if (o is Component c) { c.destroyed = true; c.gameObject.components.Remove(c); return; }
@@ -249,6 +249,8 @@ namespace UnityEngine
 
     public static class Application
     {
+        /// <summary>The stand-in is the player, never the editor.</summary>
+        public static bool isPlaying => true;
         public static void Quit() { Console.WriteLine("quit"); Engine.quit = true; }
         public static void OpenURL(string url) => Console.WriteLine("open url: " + url);
     }

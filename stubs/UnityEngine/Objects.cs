@@ -38,6 +38,8 @@ namespace UnityEngine
         {
             if (o) Engine.toDestroy.Add(o);
         }
+
+        public static void DestroyImmediate(Object o) => Engine.Kill(o);
     }
 
     public class GameObject : Object
