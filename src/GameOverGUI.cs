@@ -20,11 +20,12 @@ public class GameOverGUI : MonoBehaviour {
 
 
     /// <summary>
-    /// Progress moves through 0, 17, 34, 51, 68, 85, and 85 blocks further purchases. Clicks within
-    /// 0.5 s of the last one are ignored, measured in real time so timeScale has no effect.
+    /// Progress moves through 0, 17, 34, 51, 68, 85, and 85 or every map open blocks further
+    /// purchases. Clicks within 0.5 s of the last one are ignored, measured in real time so
+    /// timeScale has no effect.
     /// </summary>
     public void MapOpenCristal() {
-        if (StaticUserData.progress_open_block == 85 || Time.realtimeSinceStartup - lasctClickTimer < 0.5f)
+        if (StaticUserData.progress_open_block == 85 || StaticUserData.donate_level + 9 == listTracs.Count || Time.realtimeSinceStartup - lasctClickTimer < 0.5f)
             return;
 		int actual_price = GetActualPrice();
         if (StaticUserData.cristals < actual_price) {

@@ -182,6 +182,12 @@ public class ShopTests
         Play.Run("click MapOpenCristal", "wait 2");
         Assert.Equal(50, StaticUserData.cristals);
         Assert.Equal(3, StaticUserData.donate_level);
+
+        Play.Start(Play.PrefsWith("gold\t20", "level_opened\t2", "level_opened_progress\t68"));
+        Play.CrashInStartBlock();
+        Play.Run("click MapOpenCristal", "wait 2", "click MapOpenCristal", "wait 2");
+        Assert.Equal(3, StaticUserData.donate_level);
+        Assert.Equal(10, StaticUserData.cristals);
     }
 
     [Fact]
