@@ -1,11 +1,6 @@
 using System.Collections;
-using SA.Common.Models;
 using SA.Common.Pattern;
-using SA.Advertising.Chartboost;
-using SA.Foundation.Templates;
-
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>

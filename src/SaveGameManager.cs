@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SA.Common.Pattern;
 using System.Text;
-using Extensions;
 
 /// <summary>
 /// Persists score, crystals, level progress and skin states in PlayerPrefs, and copies the loaded

@@ -1,12 +1,5 @@
-using SA.Common.Models;
-using SA.Common.Pattern;
-using SA.Advertising.Chartboost;
-using SA.IOSNative.Security;
-
-
 using UnityEngine;
 using UnityEngine.UI;
-using SA.Foundation.Templates;
 
 public class SettingGUI : MonoBehaviour {
 

@@ -27,13 +27,6 @@ namespace SA.Common.Pattern
     }
 }
 
-// Namespaces that the game imports but takes nothing from; a namespace holds a type to be seen.
-namespace SA.Common.Models { class Namespace { } }
-namespace SA.Advertising.Chartboost { class Namespace { } }
-namespace SA.Foundation.Templates { class Namespace { } }
-namespace SA.IOSNative.Security { class Namespace { } }
-namespace Extensions { class Namespace { } }
-
 public class AndroidGoogleAnalytics : Singleton<AndroidGoogleAnalytics>
 {
     public void StartTracking() => Console.WriteLine("analytics: tracking started");

@@ -172,7 +172,3 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 }
-
-// Namespaces that the game imports but takes nothing from; a namespace holds a type to be seen.
-namespace UnityEngine.Audio { class Namespace { } }
-namespace UnityEngine.SceneManagement { class Namespace { } }
