@@ -33,14 +33,14 @@ public class AnimationStartLevel : MonoBehaviour
 		while (true) 
 		{
 			int curFirstId = idFirst;
-			int curSecodId = idFirst-1;
+			int curSecondId = idFirst-1;
 			int curThirdId = idFirst-2;
-			int curFousrId = idFirst-3;
-			int curFiveId = idFirst-4;
+			int curFourthId = idFirst-3;
+			int curFifthId = idFirst-4;
 
-			if (curSecodId < 0) 
+			if (curSecondId < 0) 
 			{
-				curSecodId = listRenderer.Count+(idFirst-1);
+				curSecondId = listRenderer.Count+(idFirst-1);
 			}
 
 			if (curThirdId < 0) 
@@ -48,23 +48,23 @@ public class AnimationStartLevel : MonoBehaviour
 				curThirdId = listRenderer.Count+(idFirst-2);
 			}
 
-			if (curFousrId < 0) 
+			if (curFourthId < 0) 
 			{
-				curFousrId = listRenderer.Count+(idFirst-3);
+				curFourthId = listRenderer.Count+(idFirst-3);
 			}
 
-			if (curFiveId < 0) 
+			if (curFifthId < 0) 
 			{
-				curFiveId = listRenderer.Count+(idFirst-4);
+				curFifthId = listRenderer.Count+(idFirst-4);
 			}
 
 
 			listRenderer [curFirstId].color = new Color (listRenderer [curFirstId].color.r, listRenderer [curFirstId].color.g, listRenderer [curFirstId].color.b, 1f);
-			listRenderer [curSecodId].color = new Color (listRenderer [curSecodId].color.r, listRenderer [curSecodId].color.g, listRenderer [curSecodId].color.b, 0.8f);
+			listRenderer [curSecondId].color = new Color (listRenderer [curSecondId].color.r, listRenderer [curSecondId].color.g, listRenderer [curSecondId].color.b, 0.8f);
 			listRenderer [curThirdId].color = new Color (listRenderer [curThirdId].color.r, listRenderer [curThirdId].color.g, listRenderer [curThirdId].color.b, 0.6f);
-			listRenderer [curFousrId].color = new Color (listRenderer [curFousrId].color.r, listRenderer [curFousrId].color.g, listRenderer [curFousrId].color.b, 0.3f);
+			listRenderer [curFourthId].color = new Color (listRenderer [curFourthId].color.r, listRenderer [curFourthId].color.g, listRenderer [curFourthId].color.b, 0.3f);
 			// The fifth slot goes back to 0 so the sprite leaving the tail disappears.
-			listRenderer [curFiveId].color = new Color (listRenderer [curFiveId].color.r, listRenderer [curFiveId].color.g, listRenderer [curFiveId].color.b, 0f);
+			listRenderer [curFifthId].color = new Color (listRenderer [curFifthId].color.r, listRenderer [curFifthId].color.g, listRenderer [curFifthId].color.b, 0f);
 
 			idFirst += 1;
 

@@ -27,14 +27,14 @@ public class Core : MonoBehaviour {
 
     /// <summary>
     /// Countdown of score ticks to the next block-progress step; refilled to 100 plus
-    /// complexity_pice_open on each wrap and on game over.
+    /// complexity_piece_open on each wrap and on game over.
     /// </summary>
-    int progress_pice_level = 100;
+    int progress_piece_level = 100;
 
     /// <summary>
     /// Grows by 10 on every wrap, so each later step needs 10 more score ticks than the one before.
     /// </summary>
-    int complexity_pice_open;
+    int complexity_piece_open;
 
     Transform cameraTransform;
     bool isCameraMove;
@@ -337,19 +337,19 @@ public class Core : MonoBehaviour {
         StaticUserData.score += 1;
         StaticUserData.total_score += 1;
 
-        progress_pice_level -= 1;
-        // Example with complexity 0: after 40 ticks progress_pice_level is 60, d = 60, r = 15, so
+        progress_piece_level -= 1;
+        // Example with complexity 0: after 40 ticks progress_piece_level is 60, d = 60, r = 15, so
         // progress is 10 of 25. With complexity 10 and 110 left, d = 100 and progress is 0.
-        int d = progress_pice_level * 100 / (100 + complexity_pice_open);
+        int d = progress_piece_level * 100 / (100 + complexity_piece_open);
         int r = d * 25 / 100;
         progress_open_block_from_game = 25 - r;
        
         // On a wrap the finished step is banked and the next one made 10 ticks longer.
-        if (progress_pice_level <= 0)
+        if (progress_piece_level <= 0)
         {
             last_progress_open_block_from_game += progress_open_block_from_game;
-            complexity_pice_open += 10;
-            progress_pice_level = 100 + complexity_pice_open;
+            complexity_piece_open += 10;
+            progress_piece_level = 100 + complexity_piece_open;
         }
        
         GUIManager.GetInstance().UpdateScoresGUI();
@@ -506,7 +506,7 @@ public class Core : MonoBehaviour {
         isGameLoaded = false;
 
         // Resets the current step so a continued run starts it over, keeping the banked progress.
-        progress_pice_level = 100 + complexity_pice_open;
+        progress_piece_level = 100 + complexity_piece_open;
 
         SoundController.GetInstance().PlaySingle(SoundController.SingleType.EXPLOSION);
     }

@@ -16,7 +16,7 @@ public class GameOverGUI : MonoBehaviour {
     public Image  maska_tr; //Закрашенная область 
     public List<Sprite> listTracs = new List<Sprite>();
     public Image next_level_view;
-    private float lasctClickTimer = 0;
+    private float lastClickTimer = 0;
 
 
     /// <summary>
@@ -25,7 +25,7 @@ public class GameOverGUI : MonoBehaviour {
     /// timeScale has no effect.
     /// </summary>
     public void MapOpenCristal() {
-        if (StaticUserData.progress_open_block == 85 || StaticUserData.donate_level + 9 == listTracs.Count || Time.realtimeSinceStartup - lasctClickTimer < 0.5f)
+        if (StaticUserData.progress_open_block == 85 || StaticUserData.donate_level + 9 == listTracs.Count || Time.realtimeSinceStartup - lastClickTimer < 0.5f)
             return;
 		int actual_price = GetActualPrice();
         if (StaticUserData.cristals < actual_price) {
@@ -44,7 +44,7 @@ public class GameOverGUI : MonoBehaviour {
         GUIManager.GetInstance().gui_play.gui_play_scistals.text = StaticUserData.cristals.ToString();
 
         StartCoroutine(AnimateOpenBlock());
-        lasctClickTimer = Time.realtimeSinceStartup;
+        lastClickTimer = Time.realtimeSinceStartup;
     }
     IEnumerator AnimateOpenBlock() {
         // For example, progress 34 shrinks the mask at 0.5 per second until the fill is 0.66 or
@@ -113,9 +113,9 @@ public class GameOverGUI : MonoBehaviour {
         Core.GetInstance().last_progress_open_block_from_game = 0;
         cristal_price_txt.text = GetActualPrice().ToString();
         //Расчет линии-курсора
-        float skol_procent = maska_tr.fillAmount * 100f / 1f;
-        float new_line_price = 274f * (100f - skol_procent + 17f) / 100f;
-        line_tr.localPosition = new Vector3(line_tr.localPosition.x, new_line_price, line_tr.localPosition.z);
+        float covered_percent = maska_tr.fillAmount * 100f / 1f;
+        float line_pos_y = 274f * (100f - covered_percent + 17f) / 100f;
+        line_tr.localPosition = new Vector3(line_tr.localPosition.x, line_pos_y, line_tr.localPosition.z);
 
         //Картинница-карта спереди новая
         if (StaticUserData.donate_level + 9 < listTracs.Count) {
@@ -135,8 +135,8 @@ public class GameOverGUI : MonoBehaviour {
     int GetActualPrice() {
         int result = 10;
         if (StaticUserData.progress_open_block > 68) {
-            int new_skol  = ((StaticUserData.progress_open_block - 68) * 100) / 17;
-            result = (result * (85 - new_skol)) / 100;
+            int step_percent  = ((StaticUserData.progress_open_block - 68) * 100) / 17;
+            result = (result * (85 - step_percent)) / 100;
         }
         
         return result;

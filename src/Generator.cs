@@ -75,13 +75,13 @@ public class Generator : MonoBehaviour
         block_start.SetPosBlock(0);
 
         List<int> _ignore_ids = new List<int>();
-        _ignore_ids.Add(id_prew_level);
+        _ignore_ids.Add(id_previous_level);
 
         LevelBlock block_1 = GetRandomBlock(_ignore_ids);
         block_1.SetPosBlock(10);
 
         _ignore_ids = new List<int>();
-        _ignore_ids.Add(id_prew_level);
+        _ignore_ids.Add(id_previous_level);
         LevelBlock block_2 = GetRandomBlock(_ignore_ids);
         block_2.SetPosBlock(20);
 
@@ -111,7 +111,7 @@ public class Generator : MonoBehaviour
     private int _level_complete;
 
     private int _current_block;
-    private int id_prew_level;
+    private int id_previous_level;
 
     public void UpdateProgress()
     {
@@ -134,7 +134,7 @@ public class Generator : MonoBehaviour
     {
         if (_current_block != current_level_block.id_block)
         {
-            id_prew_level = _current_block;
+            id_previous_level = _current_block;
 
             _current_block = current_level_block.id_block;
             _level_complete++;
@@ -287,7 +287,7 @@ public class Generator : MonoBehaviour
 
         GetInstance().InitStartGame(current_level_block.id_block, respawn_gameover, current_user_skin.id_skin);
         
-        LevelBlock old_block = FindBlock(id_prew_level);
+        LevelBlock old_block = FindBlock(id_previous_level);
         old_block.SetPosBlock(-10);
 		
 		SoundController.GetInstance().PlaySingle(SoundController.SingleType.MENU_SHOW);

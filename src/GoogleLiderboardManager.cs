@@ -12,17 +12,17 @@ public class GoogleLiderboardManager : MonoBehaviour {
 	
 	const string LEADERBOARD_ID = "YOUR_LEADERBOARD_ID";
 
-	public  static GoogleLiderboardManager inctanse;
+	public  static GoogleLiderboardManager instance;
 	
 	
 	public static GoogleLiderboardManager GetInstance()
 	{
-		return inctanse;
+		return instance;
 	}
 	
 	void Awake () 
 	{
-		inctanse = this;
+		instance = this;
 		
 		GooglePlayConnection.ActionPlayerConnected += OnPlayerConnected;
 		

@@ -11,7 +11,7 @@ public class PlayGUI : MonoBehaviour {
     public Animator right_panel_anim, top_panel_anim, center_panel_anim;
     public Image banner_1;
     
-    string bunner_url_1;
+    string banner_url_1;
     string currentUrlAds = string.Empty;
 
 
@@ -58,7 +58,7 @@ public class PlayGUI : MonoBehaviour {
         int val;
         val = Random.Range(0, _temp.Count);
         banner_1.sprite = _temp[val].icon_sprite;
-        bunner_url_1 = _temp[val].game_url;
+        banner_url_1 = _temp[val].game_url;
         _temp.RemoveAt(val);
         banner_1.gameObject.SetActive(true);
     }
@@ -68,7 +68,7 @@ public class PlayGUI : MonoBehaviour {
     public void ClickToAds(int _id) {
         string url = string.Empty;
         if (_id == 0) {
-            url = bunner_url_1;
+            url = banner_url_1;
         }
         Singleton<AndroidGoogleAnalytics>.Instance.SendEvent("Events", "Bunner_btn", url);
         Application.OpenURL(url);
