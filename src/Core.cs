@@ -164,8 +164,7 @@ public class Core : MonoBehaviour {
         }
 
         // Every layer except layer 8 is tested.
-        int mask = (1 << 8);
-        mask = ~mask;
+        int mask = ~(1 << 8);
 
         // Four probe points 0.05 units up, right, down and left of the piece centre act as its hit
         // box.

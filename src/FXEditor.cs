@@ -20,7 +20,7 @@ public class FXEditor : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
     {
-        int n = parent_tr.transform.childCount;
+        int n = parent_tr.childCount;
         // Starts at 1, so the first child is left out.
         for (int i = 1; i < n; i++)
         {
@@ -42,7 +42,7 @@ public class FXEditor : MonoBehaviour {
             {
                 // Each child is replaced by a copy of parent_ps keeping its pose and start
                 // lifetime.
-                GameObject inst = (GameObject)Instantiate(parent_ps.gameObject);
+                GameObject inst = Instantiate(parent_ps.gameObject);
                 inst.transform.parent = parent_tr;
                 inst.transform.localPosition = listChilds[i].localPosition;
                 inst.transform.localRotation = listChilds[i].localRotation;

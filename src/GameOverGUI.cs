@@ -13,7 +13,7 @@ public class GameOverGUI : MonoBehaviour {
     public Text best_score_txt, total_score_txt, cristal_price_txt;
     public GameObject new_segment_txt, finish_levels_txt;
     public RectTransform line_tr;
-    public Image  maska_tr; //Закрашенная область 
+    public Image  maska_tr; // Covered part of the map
     public List<Sprite> listTracs = new List<Sprite>();
     public Image next_level_view;
     private float lastClickTimer = 0;
@@ -37,7 +37,7 @@ public class GameOverGUI : MonoBehaviour {
             maska_tr.fillAmount = 1f;
         }
         if (StaticUserData.progress_open_block < 0)
-            new_segment_txt.gameObject.SetActive(false);
+            new_segment_txt.SetActive(false);
         
         StaticUserData.cristals -= actual_price;
         StaticUserData.progress_open_block += 17;
@@ -62,14 +62,14 @@ public class GameOverGUI : MonoBehaviour {
             Generator.GetInstance().LoadLevelsFromResources(StaticUserData.donate_level + 9, StaticUserData.donate_level + 10);
             StaticUserData.donate_level++;
             cristal_price_txt.text = GetActualPrice().ToString();
-            new_segment_txt.gameObject.SetActive(true);
+            new_segment_txt.SetActive(true);
             SoundController.GetInstance().PlaySingle(SoundController.SingleType.OPEN_BLOCK);
             SaveGameManager.s_SaveGameManager.SaveOpenLevel(StaticUserData.donate_level);
 
             StartCoroutine(AnimateToAlpha());
         }
         else
-            new_segment_txt.gameObject.SetActive(false);
+            new_segment_txt.SetActive(false);
 
         // After the final step the fill stops at about 0.15 or below, so InitParams runs only
         // after intermediate steps.
@@ -97,7 +97,7 @@ public class GameOverGUI : MonoBehaviour {
             cristal_price_txt.text = "0";
             maska_tr.fillAmount = 1f;
             line_tr.gameObject.SetActive(false);
-            new_segment_txt.gameObject.SetActive(false);
+            new_segment_txt.SetActive(false);
             finish_levels_txt.SetActive(true);
             return;
         } 
@@ -112,18 +112,18 @@ public class GameOverGUI : MonoBehaviour {
         Core.GetInstance().progress_open_block_from_game = 0;
         Core.GetInstance().last_progress_open_block_from_game = 0;
         cristal_price_txt.text = GetActualPrice().ToString();
-        //Расчет линии-курсора
-        float covered_percent = maska_tr.fillAmount * 100f / 1f;
+        // Position of the cursor line
+        float covered_percent = maska_tr.fillAmount * 100f;
         float line_pos_y = 274f * (100f - covered_percent + 17f) / 100f;
         line_tr.localPosition = new Vector3(line_tr.localPosition.x, line_pos_y, line_tr.localPosition.z);
 
-        //Картинница-карта спереди новая
+        // Picture of the next map, in front
         if (StaticUserData.donate_level + 9 < listTracs.Count) {
             next_level_view.color = new Color(1, 1, 1, 1);
             next_level_view.sprite = listTracs[StaticUserData.donate_level + 9];
         }
         if (StaticUserData.progress_open_block < 0f)
-            new_segment_txt.gameObject.SetActive(false);
+            new_segment_txt.SetActive(false);
 
         if(opens) Invoke("WaitForAnim", 1f);
 

@@ -312,7 +312,7 @@ public class Generator : MonoBehaviour
 	{
 		if(mc_User == null)
 		{
-            GameObject _instance = (GameObject)Instantiate(userInstantiate);
+            GameObject _instance = Instantiate(userInstantiate);
 
             mc_User = _instance.GetComponent<UserPoint>();
 		}

@@ -50,7 +50,7 @@ public class LevelBlock : MonoBehaviour
 		}
 		
 		
-		Transform spawn_tr = listSpawnsCristals[rand_id].transform;
+		Transform spawn_tr = listSpawnsCristals[rand_id];
 
         spawn_tr.position = new Vector3(spawn_tr.position.x, spawn_tr.position.y, -1);
 

@@ -54,9 +54,8 @@ public class PlayGUI : MonoBehaviour {
         if (URLController.GetInstance() == null || URLController.GetInstance().listBunnerDatas.Count == 0) return;
         // Works on a copy, so RemoveAt leaves the controller's list intact. Random.Range's upper
         // bound is exclusive, so val lies in [0, Count).
-        System.Collections.Generic.List<BunnerData> _temp = new System.Collections.Generic.List<BunnerData>(URLController.GetInstance().listBunnerDatas); //new temp List
-        int val;
-        val = Random.Range(0, _temp.Count);
+        System.Collections.Generic.List<BunnerData> _temp = new System.Collections.Generic.List<BunnerData>(URLController.GetInstance().listBunnerDatas);
+        int val = Random.Range(0, _temp.Count);
         banner_1.sprite = _temp[val].icon_sprite;
         banner_url_1 = _temp[val].game_url;
         _temp.RemoveAt(val);

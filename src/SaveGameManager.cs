@@ -111,7 +111,7 @@ public class SaveGameManager : MonoBehaviour {
         }
         // listSkins must hold at least as many entries as the saved list.
         for (int i = 0; i < listDumpLevels.Count; i++) {
-            GUIManager.GetInstance().gui_store.listSkins[i].isOpen = (listDumpLevels[i] != 0) ? true : false;
+            GUIManager.GetInstance().gui_store.listSkins[i].isOpen = listDumpLevels[i] != 0;
             if (listDumpLevels[i] == 2)
                 Generator.GetInstance().current_user_skin = GUIManager.GetInstance().gui_store.listSkins[i];
         }

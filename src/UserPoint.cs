@@ -84,13 +84,13 @@ public class UserPoint : MonoBehaviour
             {
                 effect_shleif = ((GameObject)Instantiate(_itemSkin.shleif_effect, Vector3.zero, Quaternion.identity)).GetComponent<ParticleSystem>();
 
-                Transform subemitter_tr = effect_shleif.gameObject.transform.FindChild("SubEmitter");
+                Transform subemitter_tr = effect_shleif.transform.FindChild("SubEmitter");
                 if (subemitter_tr != null)
                 {
                     effect_subshleif = subemitter_tr.GetComponent<ParticleSystem>();
                 }
 
-                effect_shleif.gameObject.transform.SetParent(tr, false);
+                effect_shleif.transform.SetParent(tr, false);
                 isShleif_alphasmooth = true;
             }
         }
