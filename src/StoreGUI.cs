@@ -131,8 +131,6 @@ public class StoreGUI : MonoBehaviour
 
     public ItemSkin GetItemSkinAtFindPrice()
     {
-        #region CRIST_CONTROL
-
         foreach (ItemSkin _item in listSkins)
         {
             if (_item.id_skin.Contains("x") && !_item.isOpen)
@@ -153,6 +151,5 @@ public class StoreGUI : MonoBehaviour
         }
 
         return null;
-        #endregion
     }
 }
